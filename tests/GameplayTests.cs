@@ -169,7 +169,7 @@ public class GameplayTests {
         Assert.Equal(h.timeAllow[0], Timer(h).TimerVal);
         Engine.RunFrames(1);
         Assert.InRange(Timer(h).TimerVal, 88.9f, 89.1f);
-        Assert.Equal("1:29", h.timeBar.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("1:29", Timer(h).GetComponent<UnityEngine.UI.Text>().text);
         Timer(h).TimerVal = 0.5f;
         Engine.RunFrames(1);
         Assert.Equal(0, Timer(h).TimerVal);
@@ -277,7 +277,7 @@ public class GameplayTests {
         h.WatchVideoClicked_Time();
         Engine.RunFrames(1.1f);
         Assert.InRange(Timer(h).TimerVal, 69.5f, 70.1f);
-        Assert.Equal(Color.white, h.timeBar.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color);
+        Assert.Equal(Color.white, Timer(h).GetComponent<UnityEngine.UI.Text>().color);
         Assert.True(h.timeBar.activeSelf);
         Assert.False(h.Player.GetComponent<Rigidbody>().isKinematic);
         Engine.RunFrames(3.1f);
