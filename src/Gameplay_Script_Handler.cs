@@ -351,9 +351,9 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
                 break;
             }
         }
-        // When the saved level number is larger than the number of children, no level object is
+        // When the saved level number is not below the number of children, no level object is
         // activated.
-        if (selectedLevel_Prefs <= totalLevels.Length)
+        if (selectedLevel_Prefs < totalLevels.Length)
             loadNextLevel(selectedLevel_Prefs);
         StartCoroutine(loadScreenDisplay());
         // This reads GameConstant.vehicle_no, which must be a valid index into VehicleNo.
@@ -535,6 +535,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
         // The gameplay buttons are hidden for 2 seconds only after the primary objective dialog.
         // Secondary objectives do not set showingPrimaryObjectives.
         if (showingPrimaryObjectives) {
+            showingPrimaryObjectives = false;
             StartCoroutine(disable_game_play_buttons_on_start(2f));
         }
     }
@@ -551,7 +552,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
             SoundManager_Script._instance.gp_Sound_Stop();
         }
         hide_all_game_play_buttons();
-        StartCoroutine(delayedTimeScaler_Pause());
+        StartCoroutine("delayedTimeScaler_Pause");
         pause_dailoug.SetActive(true);
     }
 
@@ -572,6 +573,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
             SoundManager_Script._instance.gp_Sound_Resume();
         }
         show_all_game_play_buttons();
+        StopCoroutine("delayedTimeScaler_Pause");
         Time.timeScale = 1f;
         pause_dailoug.SetActive(false);
     }

@@ -138,6 +138,13 @@ public class GameplayTests {
         Assert.Equal(1, Time.timeScale);
         Assert.False(h.pause_dailoug.activeSelf);
         Assert.True(h.gp_1.activeSelf);
+
+        // A resume within the half second cancels the pending freeze.
+        h.pause_game_play();
+        Engine.RunFrames(0.2f);
+        h.resume_game_play();
+        Engine.RunFrames(0.5f);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]

@@ -184,9 +184,25 @@ namespace UnityEngine {
         }
 
         public void StartCoroutine(IEnumerator routine) {
-            Routine started = new Routine { steps = routine };
+            StartCoroutine(routine, null);
+        }
+
+        public void StartCoroutine(string methodName) {
+            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Invoke(this, null), methodName);
+        }
+
+        void StartCoroutine(IEnumerator routine, string name) {
+            Routine started = new Routine { steps = routine, name = name };
             routines.Add(started);
             Step(started);
+        }
+
+        /// <summary>
+        /// Stops the routines that were started by this method name.
+        /// </summary>
+        public void StopCoroutine(string methodName) {
+            routines.RemoveAll(r => r.name == methodName);
         }
 
         public void Invoke(string methodName, float time) {
@@ -227,6 +243,7 @@ namespace UnityEngine {
             public IEnumerator steps;
             public int frame;
             public double time;
+            public string name;
         }
     }
 
