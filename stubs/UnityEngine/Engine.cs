@@ -188,8 +188,7 @@ namespace UnityEngine {
         }
 
         public void StartCoroutine(string methodName) {
-            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Invoke(this, null), methodName);
+            StartCoroutine((IEnumerator)Send(methodName), methodName);
         }
 
         void StartCoroutine(IEnumerator routine, string name) {
@@ -214,8 +213,8 @@ namespace UnityEngine {
             Send(methodName);
         }
 
-        internal void Send(string methodName) {
-            GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+        internal object Send(string methodName) {
+            return GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                                 null, Type.EmptyTypes, null)
                 ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
