@@ -201,13 +201,13 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
 
             Invoke("RespawnAfterReward_Time", 1f);
         }
-        if (idDoubleXP_Reward) {
+        if (isDoubleXP_Reward) {
 
             Invoke("AfterReward_DoubleXP", 1f);
         }
     }
 
-    bool isDamage_Reward, isTime_Reward, idDoubleXP_Reward;
+    bool isDamage_Reward, isTime_Reward, isDoubleXP_Reward;
 
     /// <summary>
     /// Exactly one reward flag is set before the video, so RewardedVideoComplete knows which reward
@@ -216,19 +216,19 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
     public void WatchVideoClicked_Hit() {
         isDamage_Reward = true;
         isTime_Reward = false;
-        idDoubleXP_Reward = false;
+        isDoubleXP_Reward = false;
         RewardedAd();
     }
 
     public void WatchVideoClicked_Time() {
         isDamage_Reward = false;
         isTime_Reward = true;
-        idDoubleXP_Reward = false;
+        isDoubleXP_Reward = false;
         RewardedAd();
     }
 
     public void WatchVideoClicked_DoubleXp() {
-        idDoubleXP_Reward = true;
+        isDoubleXP_Reward = true;
         isDamage_Reward = false;
         isTime_Reward = false;
         RewardedAd();
