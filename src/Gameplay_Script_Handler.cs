@@ -459,10 +459,10 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
     /// <summary>
     /// This method is used to show secondary objective in the level overrided method.
     /// </summary>
-    private void initializeObjective_Text(int temp) {
+    private void initializeObjective_Text(int index) {
         objectives.text = totalLevels[selectedLevel_Prefs]
             .GetComponent<LevelViewModel_Handler>()
-            .secObjective[temp];
+            .secObjective[index];
         objective_dailoug.SetActive(true);
     }
 
@@ -483,8 +483,8 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
     /// <summary>
     /// This method shows the secondary objective of the level at the given index.
     /// </summary>
-    public void showSecondaryObjectives(int temp) {
-        initializeObjective_Text(temp);
+    public void showSecondaryObjectives(int index) {
+        initializeObjective_Text(index);
     }
 
     /// <summary>
