@@ -364,8 +364,8 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
         AdsUtility.hideBanner();
         Time.timeScale = 1;
         PlayerPrefs.SetInt("ChartBoastPart", 1);
-        isRemoveDamage = (PlayerPrefs.GetInt("RemoveDamage") == 1) ? true : false;
-        isDoubleTime = (PlayerPrefs.GetInt("DoubleTime") == 1) ? true : false;
+        isRemoveDamage = PlayerPrefs.GetInt("RemoveDamage") == 1;
+        isDoubleTime = PlayerPrefs.GetInt("DoubleTime") == 1;
         // Career mode uses a countdown timer and 16 traffic cars. Other modes show the distance
         // bars instead, have no timer and use 6 traffic cars.
         if (PlayerPrefs.GetInt(GameConstant.ModePref) == 0) {
@@ -377,8 +377,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
             if (isDoubleTime) {
                 // Double Time doubles the level's allowance, e.g. an allowance of 90 becomes a 180
                 // second timer.
-                float tempFloat = (timeAllow[selectedLevel_Prefs - 1] * 2f);
-                timeBar.transform.GetChild(0).GetComponent<TimeScript>().TimerVal = tempFloat;
+                timeBar.transform.GetChild(0).GetComponent<TimeScript>().TimerVal = timeAllow[selectedLevel_Prefs - 1] * 2f;
             } else {
                 timeBar.transform.GetChild(0).GetComponent<TimeScript>().TimerVal = timeAllow[selectedLevel_Prefs - 1];
             }
@@ -742,7 +741,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
                 if (SoundManager_Script._instance != null) {
                     SoundManager_Script._instance.cashAddupSound();
                 }
-                xp += (200);
+                xp += 200;
                 Xptext.text = "   " + xp;
                 PlayerPrefs.SetInt("XP", xp);
             }
@@ -753,7 +752,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
                     if (SoundManager_Script._instance != null) {
                         SoundManager_Script._instance.cashAddupSound();
                     }
-                    xp += (100);
+                    xp += 100;
                     Xptext.text = "   " + xp;
                     PlayerPrefs.SetInt("XP", xp);
                 }
@@ -763,7 +762,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
                     if (SoundManager_Script._instance != null) {
                         SoundManager_Script._instance.cashAddupSound();
                     }
-                    xp -= (50);
+                    xp -= 50;
                     Xptext.text = "   " + xp;
                     PlayerPrefs.SetInt("XP", xp);
                 }
@@ -778,7 +777,7 @@ public class Gameplay_Script_Handler : MonoBehaviour, RewardedVideoListenrer {
             // quarter of the allowance and one for never hitting a hurdle. The quarter uses
             // integer division, so an allowance of 90 needs TimerVal >= 22.
             if (timeBar.transform.GetChild(0).GetComponent<TimeScript>().TimerVal
-                >= (timeAllow[selectedLevel_Prefs - 1]) / 4) {
+                >= timeAllow[selectedLevel_Prefs - 1] / 4) {
                 tempStars += 1;
             }
             if (hit_hurdle == false) {
